@@ -1,8 +1,6 @@
 using UnityEngine;
 using PriveLio;
-using Pd;
 using Data;
-using Facebook;
 
 /// <summary>
 /// Sign-in popup for the social platform; toggles between enabled and disabled ("Off") buttons for

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pd;
 using PriveLio;
 using PriveLio.Diagnostics;
 using Data;

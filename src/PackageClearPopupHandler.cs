@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Pd;
 using PriveLio;
 using Data;
 using Holoville.HOTween;

@@ -4,13 +4,6 @@ using Data;
 using JsonFx.Json;
 using ProtoBuf;
 using PriveLio;
-using PriveLio.Context;
-using PriveLio.Stax;
-using PriveLio.Social;
-using PriveLio.Tk2d;
-using PriveLio.Extension;
-using PriveLio.Extension.Singleton;
-using PriveLio.Extension.GameData;
 
 public static class UnLockReporter
 {

@@ -1,0 +1,242 @@
+// The host: what Unity does for this game. Builds the scenes and prefabs (no Unity scene files here),
+// ticks frames, and turns typed commands into touches, button messages, the back key and pause/resume.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+public static class Host
+{
+	static readonly Type[] gameTypes = typeof(Director).Assembly.GetTypes();
+
+	public static void Start(string dataPath = null)
+	{
+		Engine.Reset(dataPath);
+		Engine.RegisterScene("loading", BuildLoading);
+		Engine.RegisterScene("play", BuildPlay);
+		RegisterPrefabs();
+		Application.LoadLevel("loading");
+		Engine.Run(1.5f);
+	}
+
+	static GameObject Make(Type type, string name, Transform parent, bool active)
+	{
+		var go = Engine.Placeholder(type, name);
+		if (parent != null)
+			go.transform.parent = parent;
+		foreach (var c in go.GetComponentsInChildren<Camera>(true))
+			c.transform.localPosition = new Vector3(0, 0, -10);
+		foreach (var f in go.GetComponentsInChildren<Transform>(true).Where(t => t.name == "particle"))
+			f.gameObject.AddComponent<ParticleEmitter>();
+		go.SetActive(active);
+		return go;
+	}
+
+	static void BuildLoading()
+	{
+		Make(typeof(LoadingHandler), "Loading", null, true);
+	}
+
+	static void BuildPlay()
+	{
+		var roots = new Dictionary<Type, Transform>();
+		foreach (var pair in new[] { ("_SceneRoot", typeof(IGameScene)), ("_PopupRoot", typeof(IPopupWnd)), ("_OverlayRoot", typeof(IUIOverlay)) })
+		{
+			var root = new GameObject(pair.Item1);
+			root.tag = pair.Item1;
+			foreach (var t in gameTypes.Where(t => pair.Item2.IsAssignableFrom(t) && typeof(MonoBehaviour).IsAssignableFrom(t)))
+				Layout(Make(t, t.Name.Replace("Handler", string.Empty), root.transform, false));
+		}
+		Make(typeof(InputManager), "InputManager", null, true);
+		Make(typeof(Director), "Director", null, true);
+	}
+
+	// The few layouts the game's code looks into.
+	static void Layout(GameObject go)
+	{
+		if (go.GetComponent<IPopupWnd>() != null && go.GetComponent<PopupAnimation>() == null)
+			go.AddComponent<PopupAnimation>();
+		var cam = go.GetComponentInChildren<Camera>(true);
+		foreach (var ctrl in go.GetComponentsInChildren<PuzzleCtrl>(true))
+		{
+			UnityEngine.Object.Destroy(ctrl.viewCamera.gameObject);
+			ctrl.viewCamera = cam;
+			ctrl.initPoint.transform.localPosition = new Vector3(0, -5.5f, 0);
+		}
+		var scene = go.GetComponent<PackageSceneHandler>();
+		if (scene != null)
+		{
+			Make(typeof(QuestIconWidgetHandler), "QuestIcon", go.transform, true);
+			Make(typeof(ParticleAnimation), "Particle", go.transform, true).GetComponent<ParticleAnimation>().cam = cam;
+		}
+		var attend = go.GetComponent<AttendPopupHandler>();
+		if (attend != null)
+		{
+			attend.daily = new GameObject[7];
+			for (int i = 0; i < 7; i++)
+			{
+				var day = Child(go.transform, "day" + i);
+				day.AddComponent<tk2dSprite>();
+				foreach (var n in new[] { "hover/img", "hint/icon", "hint/count/bg", "hint/count/text", "new", "text", "gift", "Dust" })
+					Child(day.transform, n);
+				day.transform.Find("hint/icon").gameObject.AddComponent<tk2dSprite>();
+				attend.daily[i] = day;
+			}
+		}
+	}
+
+	static GameObject Child(Transform parent, string path)
+	{
+		foreach (var name in path.Split('/'))
+		{
+			var next = parent.Find(name);
+			if (next == null)
+			{
+				next = new GameObject(name).transform;
+				next.parent = parent;
+				next.gameObject.AddComponent<MeshRenderer>();
+			}
+			parent = next;
+		}
+		return parent.gameObject;
+	}
+
+	static void RegisterPrefabs()
+	{
+		foreach (var t in gameTypes.Where(t => typeof(IWidget).IsAssignableFrom(t) && typeof(MonoBehaviour).IsAssignableFrom(t)))
+		{
+			var go = Make(t, t.Name.Replace("Handler", string.Empty), null, true);
+			var box = go.GetComponent<BoxWidgetHandler>();
+			if (box != null)
+			{
+				UnityEngine.Object.DestroyImmediate(box.sprite.gameObject);
+				UnityEngine.Object.DestroyImmediate(box.collider.gameObject);
+				box.sprite = go.AddComponent<tk2dSprite>();
+				box.collider = go.AddComponent<BoxCollider>();
+				box.collider.size = new Vector3(1, 1, 0.2f);
+			}
+			Engine.RegisterAsset("Widget/" + t.Name, go);
+		}
+		var particle = new GameObject("particleblock");
+		particle.AddComponent<tk2dSprite>();
+		Engine.RegisterAsset("particle/particleblock", particle);
+	}
+
+	// One command a line; returns false when the game has quit.
+	public static bool Do(string line)
+	{
+		var a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (a.Length == 0)
+			return true;
+		float F(int i) => float.Parse(a[i], CultureInfo.InvariantCulture);
+		switch (a[0])
+		{
+			case "tap":
+				Engine.MouseDown(new Vector3(F(1), F(2), 0));
+				Engine.Tick(1 / 30f);
+				Engine.MouseUp(new Vector3(F(1), F(2), 0));
+				Engine.Run(0.5f);
+				break;
+			case "drag":
+				Drag(new Vector3(F(1), F(2), 0), new Vector3(F(3), F(4), 0));
+				break;
+			case "press":
+				Press(a[1], a[2]);
+				Engine.Run(0.5f);
+				break;
+			case "back":
+				Engine.KeyDown(KeyCode.Escape);
+				Engine.Run(0.5f);
+				break;
+			case "pause":
+				Engine.Pause(true);
+				Engine.Tick(1 / 30f);
+				break;
+			case "resume":
+				Engine.Pause(false);
+				Engine.Run(0.5f);
+				break;
+			case "wait":
+				Engine.Run(F(1));
+				break;
+			case "show":
+				Show();
+				break;
+			default:
+				Console.WriteLine("commands: tap x y | drag x1 y1 x2 y2 | press <object path> <method> | back | pause | resume | wait <seconds> | show | quit");
+				break;
+		}
+		return !Engine.QuitRequested;
+	}
+
+	public static void Drag(Vector3 from, Vector3 to)
+	{
+		Engine.MouseDown(from);
+		Engine.Tick(1 / 30f);
+		for (int i = 1; i <= 5; i++)
+		{
+			Engine.MouseMove(Vector3.Lerp(from, to, i / 5f));
+			Engine.Tick(1 / 30f);
+		}
+		Engine.MouseUp(to);
+		Engine.Run(0.5f);
+	}
+
+	public static void Press(string path, string method)
+	{
+		var go = GameObject.Find(path);
+		if (go == null)
+		{
+			Console.WriteLine("no active object " + path);
+			return;
+		}
+		var item = go.GetComponent<tk2dUIItem>() ?? go.AddComponent<tk2dUIItem>();
+		go.SendMessage(method, item, SendMessageOptions.DontRequireReceiver);
+	}
+
+	static void Show()
+	{
+		Console.WriteLine("scene: " + Scene.CurrentSceneName());
+		var shown = new List<GameObject>();
+		if (Scene.CurrentScene() != null)
+			shown.Add(Scene.CurrentScene());
+		foreach (var tag in new[] { "_PopupRoot", "_OverlayRoot" })
+		{
+			var root = GameObject.FindWithTag(tag).transform;
+			for (int i = 0; i < root.childCount; i++)
+				if (root.GetChild(i).gameObject.activeSelf)
+				{
+					Console.WriteLine((tag == "_PopupRoot" ? "popup: " : "overlay: ") + root.GetChild(i).name);
+					shown.Add(root.GetChild(i).gameObject);
+				}
+		}
+		foreach (var go in shown)
+		{
+			var cam = go.GetComponentInChildren<Camera>();
+			foreach (var t in go.GetComponentsInChildren<tk2dTextMesh>())
+				Console.WriteLine("  text " + Path(t.transform) + " = \"" + t.text.Replace("\n", "\\n") + "\"");
+			foreach (var s in go.GetComponentsInChildren<tk2dSprite>())
+				if (!(s.transform.parent != null && s.transform.parent.GetComponent<BoxRootWidgetHandler>() != null))
+					Console.WriteLine("  sprite " + Path(s.transform) + " = " + s.spriteName);
+			foreach (var ctrl in go.GetComponentsInChildren<PuzzleCtrl>())
+			{
+				foreach (var t in ctrl.GetComponentsInChildren<Transform>().Where(t => t.name == "board"))
+					Console.WriteLine("  cell at " + Screen(cam, t.position));
+				foreach (var root in ctrl.GetComponentsInChildren<BoxRootWidgetHandler>().Where(r => r.name.StartsWith("boxRoot")))
+					Console.WriteLine("  piece " + root.name + " (" + root.boxWidgets.Count + " cells) at " + string.Join(" ", root.boxWidgets.Select(b => Screen(cam, b.transform.position))));
+			}
+		}
+	}
+
+	static string Screen(Camera cam, Vector3 world)
+	{
+		var p = cam.WorldToScreenPoint(world);
+		return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", p.x, p.y);
+	}
+
+	static string Path(Transform t)
+	{
+		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+	}
+}
