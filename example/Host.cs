@@ -62,7 +62,13 @@ public static class Host
 		{
 			UnityEngine.Object.Destroy(ctrl.viewCamera.gameObject);
 			ctrl.viewCamera = cam;
-			ctrl.initPoint.transform.localPosition = new Vector3(0, -5.5f, 0);
+			ctrl.initPoint.transform.localPosition = new Vector3(0, -4.5f, 0);
+		}
+		var play = go.GetComponent<PlaySceneHandler>();
+		if (play != null)
+		{
+			play.topDown.transform.localPosition = new Vector3(0, 5, 0);
+			play.bottomUp.transform.localPosition = new Vector3(0, -1, 0);
 		}
 		var scene = go.GetComponent<PackageSceneHandler>();
 		if (scene != null)
