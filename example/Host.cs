@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Host
@@ -62,7 +63,7 @@ public static class Host
 		{
 			UnityEngine.Object.Destroy(ctrl.viewCamera.gameObject);
 			ctrl.viewCamera = cam;
-			ctrl.initPoint.transform.localPosition = new Vector3(0, -4.5f, 0);
+			ctrl.initPoint.transform.localPosition = new Vector3(0, ctrl is TutorialCtrl ? -3.5f : -4.5f, 0);
 		}
 		var play = go.GetComponent<PlaySceneHandler>();
 		if (play != null)
@@ -73,9 +74,16 @@ public static class Host
 		var scene = go.GetComponent<PackageSceneHandler>();
 		if (scene != null)
 		{
+			scene.packageRoot.transform.localPosition = new Vector3(0, 3.3f, 0);
 			Make(typeof(QuestIconWidgetHandler), "QuestIcon", go.transform, true);
 			Make(typeof(ParticleAnimation), "Particle", go.transform, true).GetComponent<ParticleAnimation>().cam = cam;
 		}
+		var levels = go.GetComponent<LevelSceneHandler>();
+		if (levels != null)
+			levels.levelRoot.transform.localPosition = new Vector3(0, 2.6f, 0);
+		var quests = go.GetComponent<QuestPopupHandler>();
+		if (quests != null)
+			quests.questRoot.transform.localPosition = new Vector3(0, 4.8f, 0);
 		var attend = go.GetComponent<AttendPopupHandler>();
 		if (attend != null)
 		{
@@ -110,7 +118,7 @@ public static class Host
 
 	static void RegisterPrefabs()
 	{
-		foreach (var t in gameTypes.Where(t => typeof(IWidget).IsAssignableFrom(t) && typeof(MonoBehaviour).IsAssignableFrom(t)))
+		foreach (var t in gameTypes.Where(t => typeof(IWidget).IsAssignableFrom(t) && typeof(MonoBehaviour).IsAssignableFrom(t)).Append(typeof(HinderWidgetHandler)))
 		{
 			var go = Make(t, t.Name.Replace("Handler", string.Empty), null, true);
 			var box = go.GetComponent<BoxWidgetHandler>();
@@ -122,6 +130,9 @@ public static class Host
 				box.collider = go.AddComponent<BoxCollider>();
 				box.collider.size = new Vector3(1, 1, 0.2f);
 			}
+			var package = go.GetComponent<PackageWidgetHandler>();
+			if (package != null)
+				package.starCount.transform.parent = package.iapLock.transform;
 			Engine.RegisterAsset("Widget/" + t.Name, go);
 		}
 		var particle = new GameObject("particleblock");
@@ -197,6 +208,8 @@ public static class Host
 			Console.WriteLine("no active object " + path);
 			return;
 		}
+		if (!go.GetComponents<MonoBehaviour>().Any(m => m.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => x.Name == method)))
+			Console.WriteLine("no method " + method + " on " + path);
 		var item = go.GetComponent<tk2dUIItem>() ?? go.AddComponent<tk2dUIItem>();
 		go.SendMessage(method, item, SendMessageOptions.DontRequireReceiver);
 	}
@@ -222,17 +235,44 @@ public static class Host
 			var cam = go.GetComponentInChildren<Camera>();
 			foreach (var t in go.GetComponentsInChildren<tk2dTextMesh>())
 				Console.WriteLine("  text " + Path(t.transform) + " = \"" + t.text.Replace("\n", "\\n") + "\"");
+			var particles = go.GetComponentsInChildren<ParticleAnimation>().SelectMany(p => p.GetComponentsInChildren<tk2dSprite>()).ToList();
 			foreach (var s in go.GetComponentsInChildren<tk2dSprite>())
-				if (!(s.transform.parent != null && s.transform.parent.GetComponent<BoxRootWidgetHandler>() != null))
+				if (!particles.Contains(s) && !(s.transform.parent != null && s.transform.parent.GetComponent<BoxRootWidgetHandler>() != null))
 					Console.WriteLine("  sprite " + Path(s.transform) + " = " + s.spriteName);
+			// Buttons (with their screen position inside the scene or popup) and the marks a widget shows.
+			foreach (var m in go.GetComponentsInChildren<MonoBehaviour>())
+			{
+				foreach (var x in m.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (x.Name.StartsWith("OnClick") && x.GetParameters().All(p => p.ParameterType == typeof(tk2dUIItem)))
+						Console.WriteLine("  press " + Path(m.transform) + " " + x.Name + (m.gameObject == go ? "" : " (at " + Screen(cam, m.transform.position) + ")"));
+				if ((m is IWidget || m is IPopupWnd) && !(m is BoxWidgetHandler || m is BoxRootWidgetHandler || m is BoardWidgetHandler))
+					foreach (var f in m.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject)))
+						if (f.GetValue(m) is GameObject mark && mark.activeSelf)
+							Console.WriteLine("  shown " + Path(mark.transform));
+			}
 			foreach (var ctrl in go.GetComponentsInChildren<PuzzleCtrl>())
 			{
 				foreach (var t in ctrl.GetComponentsInChildren<Transform>().Where(t => t.name == "board"))
 					Console.WriteLine("  cell at " + Screen(cam, t.position));
 				foreach (var root in ctrl.GetComponentsInChildren<BoxRootWidgetHandler>().Where(r => r.name.StartsWith("boxRoot")))
-					Console.WriteLine("  piece " + root.name + " (" + root.boxWidgets.Count + " cells) at " + string.Join(" ", root.boxWidgets.Select(b => Screen(cam, b.transform.position))));
+				{
+					var d = cam.WorldToScreenPoint(ReleaseAt(root, Vector3.zero)) - cam.WorldToScreenPoint(Vector3.zero);
+					Console.WriteLine("  piece " + root.name + " (" + root.boxWidgets.Count + " cells) at " + string.Join(" ", root.boxWidgets.Select(b => Screen(cam, b.transform.position)))
+						+ string.Format(CultureInfo.InvariantCulture, "; release at a cell + ({0:F0} {1:F0}) to put its first cell there", d.x, d.y));
+				}
+				foreach (var root in ctrl.GetComponentsInChildren<BoxRootWidgetHandler>().Where(r => r.name.StartsWith("boxHintRoot")))
+					Console.WriteLine("  hint " + root.name + " at " + string.Join(" ", root.boxWidgets.Select(b => Screen(cam, b.transform.position))));
 			}
 		}
+	}
+
+	// Where to release a piece so its first cell lands on the world point `cell`: held, a piece is at board scale
+	// with its bounds centred on the finger in x and their bottom 1 above it (PuzzleCtrl.OnMouseDown).
+	public static Vector3 ReleaseAt(BoxRootWidgetHandler root, Vector3 cell)
+	{
+		var local = root.boxWidgets.Select(b => b.transform.localPosition).ToList();
+		float s = root.transform.parent.lossyScale.x, half = root.boxWidgets[0].transform.localScale.x / 2;
+		return cell + new Vector3(s * (local.Min(v => v.x) + local.Max(v => v.x)) / 2, s * (local.Min(v => v.y) - half) - 1, 0);
 	}
 
 	static string Screen(Camera cam, Vector3 world)

@@ -1,0 +1,187 @@
+using System;
+using Xunit;
+using UnityEngine;
+using PriveLio;
+
+public class PopupTests : GameTest
+{
+	static int Hints => Wallet.GetItemCount("hint");
+
+	static void SkipTutorial()
+	{
+		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
+		Engine.Run(2);
+	}
+
+	static string Sprite(int day) => Find<AttendPopupHandler>().daily[day].GetComponent<tk2dSprite>().spriteName;
+
+	[Fact]
+	public void AttendanceOnFirstRunGivesTwoHintsAndOpensDayZero()
+	{
+		SkipTutorial();
+		var attend = Find<AttendPopupHandler>();
+		Assert.True(Scene.IsPopupOpen("AttendPopup"));
+		Assert.False(attend.confirmButton.activeSelf);
+		Engine.Run(5);
+		Assert.Equal(2, Hints);
+		Assert.Equal("bg_item-opened", Sprite(0));
+		Assert.True(attend.confirmButton.activeSelf);
+		Host.Press("_PopupRoot/AttendPopup", "OnClosePopup");
+		Assert.False(Scene.IsPopupOpen("AttendPopup"));
+		Assert.Equal("REWARD", PlayerPrefs.GetString("REWARD_0"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	// A later day n gives n+2 hints; days skipped in between are missed for good.
+	[Theory]
+	[InlineData(1)]
+	[InlineData(6)]
+	public void AttendanceOnLaterDayRewardsItAndMarksSkippedDaysMissed(int day)
+	{
+		SkipTutorial();
+		Engine.Run(5);
+		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-day).AddMinutes(-1).ToString());
+		PlayerPrefs.Save();
+		Restart();
+		Assert.True(Scene.IsPopupOpen("AttendPopup"));
+		Engine.Run(5);
+		Assert.Equal(2 + day + 2, Hints);
+		Assert.Equal("bg_item-opened", Sprite(0));
+		Assert.Equal("bg_item-opened", Sprite(day));
+		for (int i = 1; i < day; i++)
+		{
+			Assert.Equal("FAIL", PlayerPrefs.GetString("REWARD_" + i));
+			Assert.Equal("bg_item-locked", Sprite(i));
+		}
+		Restart();
+		Assert.False(Scene.IsPopupOpen("AttendPopup"));
+		Assert.Equal(2 + day + 2, Hints);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	[Fact]
+	public void AttendanceEndsAfterSevenDays()
+	{
+		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-7).ToString());
+		PlayerPrefs.Save();
+		Restart();
+		Engine.Run(2);
+		Assert.False(Scene.IsPopupOpen());
+	}
+
+	[Fact]
+	public void SurpriseGiftAddsHintAndCountsUp()
+	{
+		SkipTutorial();
+		Engine.Run(5);
+		Host.Do("back");
+		Scene.ShowPopup("GiveHintPopup");
+		var text = Find<GiveHintPopupHandler>().hintAnimationText;
+		Assert.Equal(3, Hints);
+		Assert.Equal("x2", text.text);
+		Engine.Run(4);
+		Assert.Equal("x3", text.text);
+		Host.Press("_PopupRoot/GiveHintPopup", "OnClickGet");
+		Assert.False(Scene.IsPopupOpen("GiveHintPopup"));
+		Assert.True(Logged("DWATT CustomEvent SURPRISEGIFT"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	static void AssertSignedInButtons(bool on)
+	{
+		var p = Find<GooglePlayPopupHandler>();
+		Assert.Equal(on, p.leaderboard.activeSelf);
+		Assert.Equal(!on, p.leaderboardOff.activeSelf);
+		Assert.Equal(on, p.achievement.activeSelf);
+		Assert.Equal(!on, p.achievementOff.activeSelf);
+		Assert.Equal(on, p.signOut.activeSelf);
+	}
+
+	[Fact]
+	public void GooglePlaySignsInAndOutAndShowsBoards()
+	{
+		const string popup = "_PopupRoot/GooglePlayPopup";
+		SkipTutorial();
+		Host.Do("back");
+		Scene.ShowPopup("GooglePlayPopup");
+		AssertSignedInButtons(false);
+		Host.Press(popup, "OnClick_Form_btn_SignIn");
+		AssertSignedInButtons(true);
+		Host.Press(popup, "OnClick_Form_btn_SignOut");
+		AssertSignedInButtons(false);
+		Assert.False(Social.localUser.authenticated);
+		Host.Press(popup, "OnClick_Form_btn_Leaderboard");
+		Assert.True(Social.localUser.authenticated);
+		Assert.True(Logged("Scene.BlockWithMsg Loading"));
+		Assert.True(Logged("Leaderboard: leaderboard_stars=0"));
+		Host.Press(popup, "OnClick_Form_btn_Achievement");
+		Assert.True(Logged("Achievements:"));
+		Assert.False(Scene.IsBlocked);
+		Host.Press(popup, "OnClick_Form_btn_Close");
+		Assert.False(Scene.IsPopupOpen("GooglePlayPopup"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	[Fact]
+	public void GooglePlayButtonsFollowSignInAfterResume()
+	{
+		SkipTutorial();
+		Host.Do("back");
+		Scene.ShowPopup("GooglePlayPopup");
+		Social.localUser.Authenticate(null);
+		Host.Do("pause");
+		Host.Do("resume");
+		AssertSignedInButtons(false);
+		Engine.Run(0.4f);
+		AssertSignedInButtons(true);
+	}
+
+	[Theory]
+	[InlineData("OnClick_Form_btn_SignIn")]
+	[InlineData("OnClick_Form_btn_Leaderboard")]
+	[InlineData("OnClick_Form_btn_Achievement")]
+	public void GooglePlaySignInFailureUnblocks(string button)
+	{
+		SkipTutorial();
+		Host.Do("back");
+		Scene.ShowPopup("GooglePlayPopup");
+		Engine.SignInAvailable = false;
+		Host.Press("_PopupRoot/GooglePlayPopup", button);
+		Assert.True(Logged("Scene.BlockWithMsg Loading"));
+		Assert.False(Scene.IsBlocked);
+		Assert.False(Logged("Leaderboard:") || Logged("Achievements:"));
+		AssertSignedInButtons(false);
+	}
+
+	[Fact]
+	public void BackOnPackageSceneAsksExitAndOkQuits()
+	{
+		SkipTutorial();
+		Host.Do("back");
+		Assert.False(Scene.IsPopupOpen());
+		Host.Do("back");
+		Assert.True(Scene.IsPopupOpen("ExitPopup"));
+		Host.Press("_PopupRoot/ExitPopup", "OnClickClose");
+		Assert.False(Scene.IsPopupOpen("ExitPopup"));
+		Host.Do("back");
+		Host.Do("back");
+		Assert.False(Scene.IsPopupOpen("ExitPopup"));
+		Assert.Equal("PackageScene", Scene.CurrentSceneName());
+		Host.Do("back");
+		Assert.False(Engine.QuitRequested);
+		Host.Press("_PopupRoot/ExitPopup", "OnClickOk");
+		Assert.False(Host.Do("wait 0.1"));
+	}
+
+	[Fact]
+	public void NoticeClosesWithNull()
+	{
+		SkipTutorial();
+		Host.Do("back");
+		object result = "open";
+		Scene.ShowPopup("NoticePopup", null, r => result = r);
+		Host.Press("_PopupRoot/NoticePopup", "Close");
+		Assert.Null(result);
+		Assert.False(Scene.IsPopupOpen("NoticePopup"));
+	}
+}

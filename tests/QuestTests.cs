@@ -1,0 +1,164 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests : GameTest
+{
+	static Data.Quest Quest(string title)
+	{
+		return DataContainer<Data.Root>.Data.quests.First(q => q.title == title);
+	}
+
+	// A new user skips the tutorial, closes the attendance popup and clears Basic level 1 in one move.
+	static void ClearFirstLevel()
+	{
+		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
+		Engine.Run(2);
+		Host.Do("back");
+		Host.Press("_SceneRoot/PackageScene/packageRoot/package0", "OnClick_Self");
+		Host.Press("_SceneRoot/LevelScene/levelRoot/level0", "OnClick_Self");
+		TutorialTests.Place(Find<PlaySceneHandler>().puzzleCtrl, 0, DataContainer<Data.Root>.Data.currentLevel.level[0][0]);
+		Engine.Run(1);
+	}
+
+	static void OpenQuestPopup()
+	{
+		Host.Press("_SceneRoot/PackageScene/QuestIcon", "OnClickQuest");
+		Engine.Run(1);
+	}
+
+	static void PressRow(string title)
+	{
+		var row = Find<QuestPopupHandler>().questRoot.GetComponentsInChildren<MonoBehaviour>().First(m => m is IWidget && m.name.StartsWith("quest") && ((dynamic)m).data.title == title);
+		Host.Press("_PopupRoot/QuestPopup/questRoot/" + row.name, "OnClick_Self");
+	}
+
+	[Fact]
+	public void ClearFinishesQuestsAndBannersFollowEachOther()
+	{
+		ClearFirstLevel();
+		var banner = Find<QuestNoticeOverlayHandler>();
+		Assert.True(banner.gameObject.activeSelf);
+		Assert.Equal("Speedy", banner.title.text);
+		Assert.Equal(-1.5f, banner.bg.transform.localPosition.y, 3);
+		Engine.Run(2.5f);
+		Assert.Equal("Speedy", banner.title.text);
+		Engine.Run(0.5f);
+		Assert.Equal("Thinker", banner.title.text);
+		Engine.Run(3.5f);
+		Assert.False(banner.gameObject.activeSelf);
+		Assert.Equal("1/3", QuestReporter.QuestSuccessRate(Quest("Clearer")));
+		Restart();
+		Assert.True(Quest("Speedy").record.isClear && Quest("Thinker").record.isClear);
+		Assert.False(Quest("Clearer").record.isClear);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	[Fact]
+	public void BannerTapOpensQuestPopupOnce()
+	{
+		ClearFirstLevel();
+		Host.Press("_OverlayRoot/QuestNoticeOverlay", "GotoQuest");
+		Assert.Equal("Thinker", Find<QuestNoticeOverlayHandler>().title.text);
+		Host.Press("_OverlayRoot/QuestNoticeOverlay", "GotoQuest");
+		Assert.False(Find<QuestNoticeOverlayHandler>().gameObject.activeSelf);
+		Engine.Run(1.5f);
+		Assert.True(Scene.IsPopupOpen("QuestPopup"));
+		Assert.False(Logged("already open"));
+	}
+
+	[Fact]
+	public void IconLightsListShowsEachKindAndRewardComesOnce()
+	{
+		ClearFirstLevel();
+		Host.Press("_PopupRoot/ClearPopup", "OnClickNext");
+		Host.Press("_SceneRoot/PlayScene", "OnClick_Form_Top_back");
+		Host.Do("back");
+		var icon = Find<QuestIconWidgetHandler>();
+		Assert.True(icon.noti.activeSelf && icon.animation.enabled);
+		Engine.Run(0.3f);
+		Assert.NotEqual(Vector3.one, icon.animation.transform.localScale);
+		OpenQuestPopup();
+		var root = Find<QuestPopupHandler>().questRoot.transform;
+		Assert.Equal(2, root.GetComponentsInChildren<QuestCompleteWidgetHandler>().Length);
+		var rows = root.GetComponentsInChildren<QuestNonCompleteWidgetHandler>();
+		Assert.Equal("1/5", rows.First(r => r.data.title == "First Moves").clearRate.text);
+		Assert.Equal("?", rows.First(r => r.data.title == "Crown").clearRate.text);
+		int hints = PriveLio.Wallet.GetItemCount("hint");
+		PressRow("Thinker");
+		Assert.Equal(hints + 2, PriveLio.Wallet.GetItemCount("hint"));
+		Host.Do("back");
+		Assert.Equal("Thinker", root.GetComponentsInChildren<QuestFinishWidgetHandler>().Single().data.title);
+		PressRow("Speedy");
+		Host.Do("back");
+		Assert.True(icon.noti.activeSelf);
+		Host.Do("back");
+		Assert.False(icon.noti.activeSelf || icon.animation.enabled);
+		Restart();
+		Assert.True(Quest("Thinker").record.isRecive);
+		Assert.Equal(hints + 3, PriveLio.Wallet.GetItemCount("hint"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	[Fact]
+	public void ReportersCountEachKindUpToTarget()
+	{
+		var data = DataContainer<Data.Root>.Data;
+		int changes = 0;
+		QuestReporter.onChangeQuest += () => changes++;
+		for (int i = 0; i < 4; i++)
+			QuestReporter.Move();
+		Assert.Equal("4/5", QuestReporter.QuestSuccessRate(Quest("First Moves")));
+		Assert.Equal(0, changes);
+		QuestReporter.Move();
+		QuestReporter.Move();
+		Assert.True(Quest("First Moves").record.isClear);
+		Assert.Equal(5, Quest("First Moves").record.progress);
+		Assert.Equal(1, changes);
+		data.currentLevel = data.packages[0].levels[0];
+		data.currentLevel.record.playTime = 60.5f;
+		data.currentLevel.record.moveCount = 11;
+		QuestReporter.Time();
+		QuestReporter.Turn();
+		Assert.Equal("0/1", QuestReporter.QuestSuccessRate(Quest("Speedy")));
+		Assert.Equal("0/1", QuestReporter.QuestSuccessRate(Quest("Thinker")));
+		data.currentLevel.record.playTime = 60;
+		data.currentLevel.record.moveCount = 10;
+		QuestReporter.Time();
+		QuestReporter.Turn();
+		Assert.True(Quest("Speedy").record.isClear && Quest("Thinker").record.isClear);
+		QuestReporter.Clear();
+		Assert.Equal("1/3", QuestReporter.QuestSuccessRate(Quest("Clearer")));
+		data.packages[1].record.isClear = true;
+		QuestReporter.PackageClear();
+		Assert.False(Quest("Basic Master").record.isClear);
+		QuestReporter.Crown();
+		Assert.True(Quest("Crown").record.isClear);
+		data.packages[0].record.isClear = true;
+		QuestReporter.PackageClear();
+		Assert.True(Quest("Basic Master").record.isClear);
+		QuestReporter.Tutorial();
+		Assert.True(Quest("Student").record.isClear);
+		Restart();
+		Assert.Equal(new[] { true, true, true, false, true, true, true }, DataContainer<Data.Root>.Data.quests.Select(q => q.record.isClear));
+	}
+
+	[Theory]
+	[InlineData("First Moves", "btnGoNow")]
+	[InlineData("Thinker", "btnDisableGoNow")]
+	[InlineData("Student", "btnOk")]
+	public void NonCompletePopupOffersWhatTheQuestAllows(string title, string button)
+	{
+		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
+		Engine.Run(2);
+		Host.Do("back");
+		OpenQuestPopup();
+		PressRow(title);
+		var popup = Find<QuestNonCompletePopupHandler>();
+		Assert.Equal(new[] { button }, new[] { popup.btnGoNow, popup.btnDisableGoNow, popup.btnOk }.Where(b => b.activeSelf).Select(b => b.name));
+		Host.Press("_PopupRoot/QuestNonCompletePopup", button == "btnGoNow" ? "OnClickGoNow" : "OnClickClose");
+		Assert.Equal(button == "btnGoNow" ? "LevelScene" : "PackageScene", Scene.CurrentSceneName());
+		Assert.Equal(button != "btnGoNow", Scene.IsPopupOpen("QuestPopup"));
+		Assert.Equal(button == "btnGoNow" ? "Basic" : null, DataContainer<Data.Root>.Data.currentPackage?.name);
+	}
+}
