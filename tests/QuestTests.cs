@@ -9,12 +9,10 @@ public class QuestTests : GameTest
 		return DataContainer<Data.Root>.Data.quests.First(q => q.title == title);
 	}
 
-	// A new user skips the tutorial, closes the attendance popup and clears Basic level 1 in one move.
+	// A new user clears Basic level 1 in one move.
 	static void ClearFirstLevel()
 	{
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
-		Host.Do("back");
+		TutorialTests.SkipFirstRun();
 		Host.Press("_SceneRoot/PackageScene/packageRoot/package0", "OnClick_Self");
 		Host.Press("_SceneRoot/LevelScene/levelRoot/level0", "OnClick_Self");
 		TutorialTests.Place(Find<PlaySceneHandler>().puzzleCtrl, 0, DataContainer<Data.Root>.Data.currentLevel.level[0][0]);
@@ -144,21 +142,22 @@ public class QuestTests : GameTest
 	}
 
 	[Theory]
-	[InlineData("First Moves", "btnGoNow")]
-	[InlineData("Thinker", "btnDisableGoNow")]
-	[InlineData("Student", "btnOk")]
-	public void NonCompletePopupOffersWhatTheQuestAllows(string title, string button)
+	[InlineData("First Moves", false, "btnGoNow")]
+	[InlineData("Thinker", false, "btnDisableGoNow")]
+	[InlineData("Thinker", true, "btnGoNow")]
+	[InlineData("Student", false, "btnOk")]
+	public void NonCompletePopupOffersWhatTheQuestAllows(string title, bool unlocked, string button)
 	{
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
-		Host.Do("back");
+		TutorialTests.SkipFirstRun();
+		DataContainer<Data.Root>.Data.packages[1].record.isLocked = !unlocked;
 		OpenQuestPopup();
 		PressRow(title);
 		var popup = Find<QuestNonCompletePopupHandler>();
 		Assert.Equal(new[] { button }, new[] { popup.btnGoNow, popup.btnDisableGoNow, popup.btnOk }.Where(b => b.activeSelf).Select(b => b.name));
-		Host.Press("_PopupRoot/QuestNonCompletePopup", button == "btnGoNow" ? "OnClickGoNow" : "OnClickClose");
-		Assert.Equal(button == "btnGoNow" ? "LevelScene" : "PackageScene", Scene.CurrentSceneName());
-		Assert.Equal(button != "btnGoNow", Scene.IsPopupOpen("QuestPopup"));
-		Assert.Equal(button == "btnGoNow" ? "Basic" : null, DataContainer<Data.Root>.Data.currentPackage?.name);
+		bool go = button == "btnGoNow";
+		Host.Press("_PopupRoot/QuestNonCompletePopup", go ? "OnClickGoNow" : "OnClickClose");
+		Assert.Equal(go ? "LevelScene" : "PackageScene", Scene.CurrentSceneName());
+		Assert.Equal(!go, Scene.IsPopupOpen("QuestPopup"));
+		Assert.Equal(go ? Quest(title).action.Split(',')[2] : null, DataContainer<Data.Root>.Data.currentPackage?.name);
 	}
 }

@@ -20,6 +20,14 @@ public class TutorialTests : GameTest
 		Engine.Run(0.5f);
 	}
 
+	// Skip on the first run's tutorial, then the back key closes the attendance popup after it.
+	internal static void SkipFirstRun()
+	{
+		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
+		Engine.Run(2);
+		Host.Do("back");
+	}
+
 	static BoxRootWidgetHandler[] Pieces()
 	{
 		return Find<TutorialCtrl>().GetComponentsInChildren<BoxRootWidgetHandler>().Where(r => r.name.StartsWith("boxRoot")).OrderBy(r => r.name).ToArray();
@@ -74,9 +82,7 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void OpenedWithFalseStartsAtLevelAndClosingRestoresCoordinate()
 	{
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
-		Host.Do("back");
+		SkipFirstRun();
 		var data = DataContainer<Data.Root>.Data;
 		data.currentLevel = data.packages[0].levels[0];
 		Scene.ShowPopup("TutorialPopup", false);
