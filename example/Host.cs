@@ -41,7 +41,6 @@ public static class Host
 
 	static void BuildPlay()
 	{
-		var roots = new Dictionary<Type, Transform>();
 		foreach (var pair in new[] { ("_SceneRoot", typeof(IGameScene)), ("_PopupRoot", typeof(IPopupWnd)), ("_OverlayRoot", typeof(IUIOverlay)) })
 		{
 			var root = new GameObject(pair.Item1);
