@@ -10,13 +10,11 @@ public class AnimateScaleUpAndDown : MonoBehaviour
 	public float period = 0.8f;
 
 	Vector3 origin;
-	bool running;
 	float time;
 
 	void OnEnable()
 	{
 		origin = transform.localScale;
-		running = true;
 		time = 0;
 	}
 
@@ -28,9 +26,7 @@ public class AnimateScaleUpAndDown : MonoBehaviour
 
 	void OnDisable()
 	{
-		if (running)
-			transform.localScale = origin;
-		running = false;
+		transform.localScale = origin;
 	}
 }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PriveLio;
 
 /// <summary>
 /// Level list of the current package: one LevelWidget per level in rows of five under levelRoot.
@@ -48,12 +47,6 @@ public class LevelSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 	{
 		DataContainer<Data.Root>.Data.currentLevel = widget.data;
 		Scene.ChangeTo("PlayScene", null);
-	}
-
-	void OnClick_Form_Top_back()
-	{
-		SoundManager.Instance.Play("se_btnclick", Director.Instance.volumeRate);
-		Scene.ChangeTo("PackageScene", null);
 	}
 
 	void OnEscape()

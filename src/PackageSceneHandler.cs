@@ -31,9 +31,6 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			packageWidgets[i].gameObject.name = "package" + i;
 			packageWidgets[i].SetData(packages[i]);
 		}
-		for (int i = packages.Length; i < packageWidgets.Count; i++)
-			Destroy(packageWidgets[i].gameObject);
-		packageWidgets.RemoveRange(packages.Length, packageWidgets.Count - packages.Length);
 
 		foreach (var widget in packageWidgets)
 			widget.UnLockAnimation();

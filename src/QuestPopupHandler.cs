@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using PriveLio;
 
 /// <summary>
 /// Quest list under questRoot: cleared quests to receive first, then quests in progress, then

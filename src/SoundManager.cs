@@ -10,7 +10,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	{
 		if (se == null)
 			se = gameObject.AddComponent<AudioSource>();
-		se.clip = Resources.Load("sound/" + name) as AudioClip;
+		se.clip = Resources.Load<AudioClip>("sound/" + name);
 		se.volume = volume;
 		se.pitch = pitch;
 		se.loop = loop;
@@ -25,7 +25,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		if (name == bgmName)
 			return;
 		bgmName = name;
-		bgm.clip = Resources.Load("sound/" + name) as AudioClip;
+		bgm.clip = Resources.Load<AudioClip>("sound/" + name);
 		bgm.loop = true;
 		bgm.Play();
 	}
