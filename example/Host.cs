@@ -10,6 +10,8 @@ using UnityEngine;
 public static class Host
 {
 	static readonly Type[] gameTypes = typeof(Director).Assembly.GetTypes();
+	// The button messages the scenes send besides the OnClick ones (Unity keeps this wiring in its scene files).
+	static readonly string[] buttons = { "OnClosePopup", "Close", "GotoQuest", "GotoPackage" };
 
 	public static void Start(string dataPath = null)
 	{
@@ -242,7 +244,7 @@ public static class Host
 			foreach (var m in go.GetComponentsInChildren<MonoBehaviour>())
 			{
 				foreach (var x in m.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (x.Name.StartsWith("OnClick") && x.GetParameters().All(p => p.ParameterType == typeof(tk2dUIItem)))
+					if ((x.Name.StartsWith("OnClick") || buttons.Contains(x.Name)) && x.GetParameters().All(p => p.ParameterType == typeof(tk2dUIItem)))
 						Console.WriteLine("  press " + Path(m.transform) + " " + x.Name + (m.gameObject == go ? "" : " (at " + Screen(cam, m.transform.position) + ")"));
 				if ((m is IWidget || m is IPopupWnd) && !(m is BoxWidgetHandler || m is BoxRootWidgetHandler || m is BoardWidgetHandler))
 					foreach (var f in m.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject)))

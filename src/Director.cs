@@ -63,6 +63,12 @@ public class Director : SingletonMonoBehaviour<Director>
 			target.SendMessage("OnEscape", null, SendMessageOptions.DontRequireReceiver);
 	}
 
+	void OnApplicationPause(bool pause)
+	{
+		if (!pause)
+			Context.BADManager.ShowAd("resume");
+	}
+
 	public void BGMSetting()
 	{
 		SoundManager.Instance.PlayBGM(bgmName, volumeRate);

@@ -83,7 +83,8 @@ public class QuestPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 		if (splitAction[0].Equals("Scene") && splitAction[1].Equals("LevelScene"))
 		{
 			DataContainer<Data.Root>.Data.currentPackage = DataContainer<Data.Root>.Data.packages.First(package => package.name.Equals(splitAction[2]));
-			Scene.ClosePopup("QuestPopup");
+			while (Scene.IsPopupOpen())
+				Scene.ClosePopup(null);
 			Scene.ChangeTo("LevelScene", null);
 		}
 	}

@@ -54,6 +54,7 @@ public static class Scene
 			enter.OnEnterScene(param);
 			enter.DoDataExchange();
 		}
+		ShowAd(name);
 	}
 
 	public static GameObject CurrentScene()
@@ -96,6 +97,16 @@ public static class Scene
 		IPopupWnd wnd = Handler<IPopupWnd>(go);
 		if (wnd != null)
 			wnd.OnEnterPopup(param);
+		ShowAd(name);
+	}
+
+	/// <summary>
+	/// Asks the ad manager for the zone whose condition is this scene's or popup's name.
+	/// </summary>
+	static void ShowAd(string condition)
+	{
+		if (PriveLio.Context.BADManager != null)
+			PriveLio.Context.BADManager.ShowAd(condition);
 	}
 
 	/// <summary>

@@ -94,6 +94,33 @@ public class AdTests : GameTest
 		}
 	}
 
+	// Entering a scene, opening a popup and coming back from the background each ask for their zone; one interval holds across them.
+	[Fact]
+	public void ScenePopupAndResumeShowTheirZonesOncePerInterval()
+	{
+		ToPackageScene();
+		Host.Press("_SceneRoot/PackageScene/packageRoot/package0", "OnClick_Self");
+		Host.Do("back");
+		Assert.True(Logged("AdManager.ShowAd PackageScene: AppLovin"));
+		Host.Press("_SceneRoot/PackageScene/QuestIcon", "OnClickQuest");
+		Engine.Run(1);
+		Assert.True(Logged("AdManager.ShowAd QuestPopup: interval"));
+		Host.Do("back");
+		Engine.Run(30);
+		Host.Press("_SceneRoot/PackageScene/QuestIcon", "OnClickQuest");
+		Engine.Run(1);
+		Assert.True(Logged("AdManager.ShowAd QuestPopup: AppLovin"));
+		Host.Do("pause");
+		Host.Do("resume");
+		Assert.True(Logged("AdManager.ShowAd resume: interval"));
+		Engine.Run(30);
+		Host.Do("pause");
+		Host.Do("resume");
+		Assert.True(Logged("AdManager.ShowAd resume: AppLovin"));
+		Assert.Equal(3, Count("AppLovin: interstitial shown"));
+		Assert.Equal(3, Count("AppLovinInterstitialImpl impression success"));
+	}
+
 	[Fact]
 	public void AdTestVisitsEveryTrigger()
 	{
@@ -103,6 +130,11 @@ public class AdTests : GameTest
 		bool questShown = false;
 		for (int i = 0; i < 800 && !Logged(">>>>>END AD TEST<<<<<"); i++)
 		{
+			if (Count(">>>>>Press HOME KEY<<<<<") > Count("AdManager.ShowAd resume"))
+			{
+				Host.Do("pause");
+				Host.Do("resume");
+			}
 			Engine.Run(1);
 			questShown |= Scene.IsPopupOpen("QuestPopup");
 		}
@@ -110,8 +142,8 @@ public class AdTests : GameTest
 		Assert.True(questShown);
 		Assert.False(Scene.IsPopupOpen("QuestPopup"));
 		Assert.Equal("PackageScene", Scene.CurrentSceneName());
-		Assert.True(Logged("AdManager.ShowAd YTIME: AppLovin"));
-		Assert.True(Logged(">>>>>Press HOME KEY<<<<<"));
+		Assert.All(new[] { "YTIME", "PackageScene", "QuestPopup", "resume" }, c => Assert.True(Logged("AdManager.ShowAd " + c + ": AppLovin")));
+		Assert.False(Logged("AdManager.ShowAd resume: interval"));
 		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 	}
 

@@ -141,23 +141,37 @@ public class QuestTests : GameTest
 		Assert.Equal(new[] { true, true, true, false, true, true, true }, DataContainer<Data.Root>.Data.quests.Select(q => q.record.isClear));
 	}
 
+	// Go Now from a quest popup opened by the banner during play closes every popup, the clear popup too.
 	[Theory]
-	[InlineData("First Moves", false, "btnGoNow")]
-	[InlineData("Thinker", false, "btnDisableGoNow")]
-	[InlineData("Thinker", true, "btnGoNow")]
-	[InlineData("Student", false, "btnOk")]
-	public void NonCompletePopupOffersWhatTheQuestAllows(string title, bool unlocked, string button)
+	[InlineData("First Moves", false, "btnGoNow", false)]
+	[InlineData("First Moves", false, "btnGoNow", true)]
+	[InlineData("Thinker", false, "btnDisableGoNow", false)]
+	[InlineData("Thinker", true, "btnGoNow", false)]
+	[InlineData("Student", false, "btnOk", false)]
+	public void NonCompletePopupOffersWhatTheQuestAllows(string title, bool unlocked, string button, bool playing)
 	{
-		TutorialTests.SkipFirstRun();
+		if (playing)
+		{
+			ClearFirstLevel();
+			Host.Press("_OverlayRoot/QuestNoticeOverlay", "GotoQuest");
+			Engine.Run(1.5f);
+		}
+		else
+		{
+			TutorialTests.SkipFirstRun();
+			OpenQuestPopup();
+		}
 		DataContainer<Data.Root>.Data.packages[1].record.isLocked = !unlocked;
-		OpenQuestPopup();
 		PressRow(title);
 		var popup = Find<QuestNonCompletePopupHandler>();
 		Assert.Equal(new[] { button }, new[] { popup.btnGoNow, popup.btnDisableGoNow, popup.btnOk }.Where(b => b.activeSelf).Select(b => b.name));
 		bool go = button == "btnGoNow";
 		Host.Press("_PopupRoot/QuestNonCompletePopup", go ? "OnClickGoNow" : "OnClickClose");
 		Assert.Equal(go ? "LevelScene" : "PackageScene", Scene.CurrentSceneName());
+		Assert.Equal(!go, Scene.IsPopupOpen());
 		Assert.Equal(!go, Scene.IsPopupOpen("QuestPopup"));
 		Assert.Equal(go ? Quest(title).action.Split(',')[2] : null, DataContainer<Data.Root>.Data.currentPackage?.name);
+		Engine.Run(3);
+		Assert.False(Logged("startStageEvent Basic_1"));
 	}
 }
