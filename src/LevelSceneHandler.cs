@@ -8,8 +8,6 @@ public class LevelSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 {
 	[SerializeField]
 	tk2dCamera cam;
-	[SerializeField]
-	GameObject curtain;
 
 	public GameObject levelRoot;
 

@@ -8,8 +8,6 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 {
 	[SerializeField]
 	tk2dCamera cam;
-	[SerializeField]
-	GameObject curtain;
 
 	public GameObject packageRoot;
 

@@ -10,8 +10,6 @@ public class QuestPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 {
 	[SerializeField]
 	tk2dCamera cam;
-	[SerializeField]
-	GameObject curtain;
 
 	public GameObject questRoot;
 

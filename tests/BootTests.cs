@@ -7,17 +7,6 @@ public class BootTests : GameTest
 	const string Packages = "_SceneRoot/PackageScene/packageRoot/package";
 	const string Levels = "_SceneRoot/LevelScene/levelRoot/level";
 
-	static Data.Package Package(int i) => DataContainer<Data.Root>.Data.packages[i];
-
-	static void CloseFirstRunPopups()
-	{
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
-		Host.Do("back");
-	}
-
-	static bool NoErrors() => !Engine.Log.Any(l => l.StartsWith("Error"));
-
 	[Fact]
 	public void BootLoadsPlayAndShowsPackageScene()
 	{
@@ -27,16 +16,15 @@ public class BootTests : GameTest
 		Assert.NotNull(PriveLio.Context.BADManager);
 		Assert.True(Scene.IsPopupOpen("TutorialPopup"));
 		Assert.True(PlayerPrefs.HasKey("REWARD_START"));
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
+		SkipTutorial();
 		Assert.True(Scene.IsPopupOpen("AttendPopup"));
-		Assert.True(NoErrors());
+		NoErrors();
 	}
 
 	[Fact]
 	public void PackageListShowsEachPackageAndTheNewBadgeUntilTapped()
 	{
-		CloseFirstRunPopups();
+		SkipFirstRun();
 		var basic = Find<PackageWidgetHandler>("package0");
 		var mania = Find<PackageWidgetHandler>("package1");
 		var premium = Find<PackageWidgetHandler>("package3");
@@ -56,9 +44,9 @@ public class BootTests : GameTest
 		Host.Press(Packages + "1", "OnClick_Self");
 		Host.Do("back");
 		Assert.False(mania.badge.activeSelf);
-		Restart();
+		Start();
 		Assert.False(Find<PackageWidgetHandler>("package1").badge.activeSelf);
-		Assert.True(NoErrors());
+		NoErrors();
 	}
 
 	// Clearing Basic unlocks both packages that wait for it (with notice and unlock animation) and
@@ -66,7 +54,7 @@ public class BootTests : GameTest
 	[Fact]
 	public void MetConditionUnlocksSavesAndAnimatesOnce()
 	{
-		CloseFirstRunPopups();
+		SkipFirstRun();
 		foreach (var level in Package(0).levels)
 			level.record.isClear = true;
 		Package(0).record.isClear = true;
@@ -90,13 +78,13 @@ public class BootTests : GameTest
 		Host.Do("back");
 		Assert.False(advanced.noti.activeSelf);
 		Assert.False(basic.icon.gameObject.activeSelf);
-		Assert.True(NoErrors());
+		NoErrors();
 	}
 
 	[Fact]
 	public void LevelListShowsStatesAndOpensPlay()
 	{
-		CloseFirstRunPopups();
+		SkipFirstRun();
 		Host.Press(Packages + "0", "OnClick_Self");
 		Assert.Equal("LevelScene", Scene.CurrentSceneName());
 		var first = Find<LevelWidgetHandler>("level0");
@@ -115,6 +103,7 @@ public class BootTests : GameTest
 		foreach (var i in new[] { 9, 19, 20 })
 			Package(0).levels[i].record.locked = false;
 		Host.Do("back");
+		Assert.Equal("PackageScene", Scene.CurrentSceneName());
 		Host.Press(Packages + "0", "OnClick_Self");
 		Assert.Equal("icon_star", first.icon.spriteName);
 		Assert.Equal("btn_level_clear", first.sprite.spriteName);
@@ -125,27 +114,13 @@ public class BootTests : GameTest
 		Assert.Equal("icon_crown", Find<LevelWidgetHandler>("level20").icon.spriteName);
 		Host.Press(Levels + "0", "OnClick_Self");
 		Assert.Equal("PlayScene", Scene.CurrentSceneName());
-		Assert.True(NoErrors());
-	}
-
-	[Fact]
-	public void BackKeyLeavesLevelListAndAsksToExit()
-	{
-		CloseFirstRunPopups();
-		Host.Press(Packages + "0", "OnClick_Self");
-		Host.Do("back");
-		Assert.Equal("PackageScene", Scene.CurrentSceneName());
-		Host.Do("back");
-		Assert.True(Scene.IsPopupOpen("ExitPopup"));
-		Host.Do("back");
-		Assert.False(Scene.IsPopupOpen());
-		Assert.False(Engine.QuitRequested);
+		NoErrors();
 	}
 
 	[Fact]
 	public void SecondRunStartsWhereTheFirstLeftOff()
 	{
-		CloseFirstRunPopups();
+		SkipFirstRun();
 		var level = Package(0).levels[0];
 		level.record.isClear = true;
 		level.record.moveCount = 3;
@@ -154,7 +129,7 @@ public class BootTests : GameTest
 		DataContainer<Data.Root>.Data.options.SaveContext();
 		PriveLio.Wallet.Gain("hint", 5);
 		PriveLio.Wallet.Save();
-		Restart();
+		Start();
 		Assert.False(Scene.IsPopupOpen());
 		Assert.True(Package(0).levels[0].record.isClear);
 		Assert.Equal(3, Package(0).levels[0].record.moveCount);
@@ -162,6 +137,24 @@ public class BootTests : GameTest
 		Assert.Equal(7, PriveLio.Wallet.GetItemCount("hint"));
 		Assert.Equal("1/21", Find<PackageWidgetHandler>("package0").clearText.text);
 		Assert.True(PlayerPrefs.HasKey("REWARD_0"));
-		Assert.True(NoErrors());
+		NoErrors();
+	}
+
+	// The loading picture covers the screen extents (7.2 x 12.8) keeping the texture's aspect.
+	[Theory]
+	[InlineData(2000, 1000, 25.6f, 12.8f)]
+	[InlineData(100, 400, 7.2f, 28.8f)]
+	public void LoadingPictureCoversScreen(int width, int height, float x, float y)
+	{
+		Application.LoadLevel("loading");
+		var loading = GameObject.Find("Loading");
+		var texture = loading.renderer.sharedMaterial.mainTexture;
+		texture.width = width;
+		texture.height = height;
+		Engine.Tick(1 / 30f);
+		Assert.Equal(x, loading.transform.localScale.x, 3);
+		Assert.Equal(y, loading.transform.localScale.y, 3);
+		Engine.Run(1);
+		Assert.Equal("PackageScene", Scene.CurrentSceneName());
 	}
 }

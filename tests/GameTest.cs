@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 // Each test starts the host on a fresh save folder; the game's statics go back to their first values.
 public abstract class GameTest : IDisposable
@@ -46,12 +47,6 @@ public abstract class GameTest : IDisposable
 		Host.Start(dataPath);
 	}
 
-	// A restart of the host on the same save folder.
-	protected void Restart()
-	{
-		Start();
-	}
-
 	public void Dispose()
 	{
 		Engine.Reset(dataPath);
@@ -70,5 +65,49 @@ public abstract class GameTest : IDisposable
 	protected static bool Logged(string text)
 	{
 		return Engine.Log.Any(l => l.Contains(text));
+	}
+
+	protected static Data.Package Package(int i) => DataContainer<Data.Root>.Data.packages[i];
+
+	protected static PuzzleCtrl Ctrl => Find<PuzzleCtrl>("puzzleCtrl");
+
+	protected static void NoErrors() => Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+
+	protected static void SkipTutorial()
+	{
+		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
+		Engine.Run(2);
+	}
+
+	// Skip on the first run's tutorial, then the back key closes the attendance popup after it.
+	protected static void SkipFirstRun()
+	{
+		SkipTutorial();
+		Host.Do("back");
+	}
+
+	// As a user: the first package's widget, then the level widget.
+	protected static void Open(int level)
+	{
+		Host.Do("press _SceneRoot/PackageScene/packageRoot/package0 OnClick_Self");
+		Host.Do("press _SceneRoot/LevelScene/levelRoot/level" + level + " OnClick_Self");
+	}
+
+	// Drags a piece from where it lies so its first cell lands on the board's cell `index`.
+	protected static void Drop(int piece, int index, PuzzleCtrl ctrl = null)
+	{
+		ctrl ??= Ctrl;
+		var cam = ctrl.viewCamera;
+		var root = ctrl.GetComponentsInChildren<BoxRootWidgetHandler>(true).First(r => r.name == "boxRoot" + piece);
+		var cell = ctrl.boardBg.transform.TransformPoint(Coordinate.PuzzleToWorld(Coordinate.IndexToPuzzle(index)));
+		Host.Drag(cam.WorldToScreenPoint(root.boxWidgets[0].transform.position), cam.WorldToScreenPoint(Host.ReleaseAt(root, cell)));
+	}
+
+	// Basic level 1 is one piece covering the board.
+	protected static void ClearFirstLevel()
+	{
+		Open(0);
+		Drop(0, DataContainer<Data.Root>.Data.currentLevel.level[0][0]);
+		Engine.Run(1);
 	}
 }

@@ -6,16 +6,10 @@ public class PackageLockTests : GameTest
 {
 	const string Packages = "_SceneRoot/PackageScene/packageRoot/package";
 
-	static Data.Package Package(int i) => DataContainer<Data.Root>.Data.packages[i];
-
 	public PackageLockTests()
 	{
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
-		Host.Do("back");
+		SkipFirstRun();
 	}
-
-	static bool NoErrors() => !Engine.Log.Any(l => l.StartsWith("Error"));
 
 	[Fact]
 	public void LockedPackageNamesThePackageToClear()
@@ -33,7 +27,7 @@ public class PackageLockTests : GameTest
 		Assert.False(Scene.IsPopupOpen());
 		Assert.Equal("PackageScene", Scene.CurrentSceneName());
 		Assert.True(Package(1).record.isLocked);
-		Assert.True(NoErrors());
+		NoErrors();
 	}
 
 	[Fact]
@@ -63,7 +57,7 @@ public class PackageLockTests : GameTest
 		Host.Press(Packages + "3", "OnClick_Self");
 		Assert.Equal("LevelScene", Scene.CurrentSceneName());
 		Assert.Equal("btn_level_play_premium", Find<LevelWidgetHandler>("level0").sprite.spriteName);
-		Assert.True(NoErrors());
+		NoErrors();
 	}
 
 	[Fact]

@@ -9,33 +9,15 @@ public class PlayTests : GameTest
 {
 	static Data.Root Game => DataContainer<Data.Root>.Data;
 	static Data.Package Basic => Game.packages[0];
-	static PuzzleCtrl Ctrl => Find<PuzzleCtrl>("puzzleCtrl");
 
 	public PlayTests()
 	{
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
-		Host.Do("back");
-	}
-
-	// As a user: the package widget, then the level widget.
-	static void Open(int level)
-	{
-		Host.Do("press _SceneRoot/PackageScene/packageRoot/package0 OnClick_Self");
-		Host.Do("press _SceneRoot/LevelScene/levelRoot/level" + level + " OnClick_Self");
+		SkipFirstRun();
 	}
 
 	static BoxRootWidgetHandler Root(string name) => Ctrl.GetComponentsInChildren<BoxRootWidgetHandler>(true).First(r => r.name == name);
 
 	static Vector3 Cell(int index) => Ctrl.boardBg.transform.TransformPoint(Coordinate.PuzzleToWorld(Coordinate.IndexToPuzzle(index)));
-
-	// Drags a piece from where it lies so its first cell lands on the level's cell `index`.
-	static void Drop(int piece, int index)
-	{
-		var cam = Ctrl.viewCamera;
-		var root = Root("boxRoot" + piece);
-		Host.Drag(cam.WorldToScreenPoint(root.boxWidgets[0].transform.position), cam.WorldToScreenPoint(Host.ReleaseAt(root, Cell(index))));
-	}
 
 	static void Solve(int pieces = 99)
 	{
@@ -64,8 +46,6 @@ public class PlayTests : GameTest
 			Basic.levels[n].record.isClear = true;
 	}
 
-	static void NoErrors() => Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
-
 	[Fact]
 	public void PlayLevelToClearThenNext()
 	{
@@ -93,7 +73,7 @@ public class PlayTests : GameTest
 		Assert.True(Logged("DWATT endStageEvent True 0"));
 		Assert.True(InTray(0) && InTray(1));
 		NoErrors();
-		Restart();
+		Start();
 		Assert.Equal(("Basic", 1), (Game.options.record.quickPackageName, Game.options.record.quickLevelIndex));
 	}
 

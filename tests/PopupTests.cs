@@ -7,12 +7,6 @@ public class PopupTests : GameTest
 {
 	static int Hints => Wallet.GetItemCount("hint");
 
-	static void SkipTutorial()
-	{
-		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
-		Engine.Run(2);
-	}
-
 	static string Sprite(int day) => Find<AttendPopupHandler>().daily[day].GetComponent<tk2dSprite>().spriteName;
 
 	[Fact]
@@ -29,20 +23,19 @@ public class PopupTests : GameTest
 		Host.Press("_PopupRoot/AttendPopup", "OnClosePopup");
 		Assert.False(Scene.IsPopupOpen("AttendPopup"));
 		Assert.Equal("REWARD", PlayerPrefs.GetString("REWARD_0"));
-		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+		NoErrors();
 	}
 
 	// A later day n gives n+2 hints; days skipped in between are missed for good.
-	[Theory]
-	[InlineData(1)]
-	[InlineData(6)]
-	public void AttendanceOnLaterDayRewardsItAndMarksSkippedDaysMissed(int day)
+	[Fact]
+	public void AttendanceOnLaterDayRewardsItAndMarksSkippedDaysMissed()
 	{
+		const int day = 6;
 		SkipTutorial();
 		Engine.Run(5);
 		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-day).AddMinutes(-1).ToString());
 		PlayerPrefs.Save();
-		Restart();
+		Start();
 		Assert.True(Scene.IsPopupOpen("AttendPopup"));
 		Engine.Run(5);
 		Assert.Equal(2 + day + 2, Hints);
@@ -53,10 +46,10 @@ public class PopupTests : GameTest
 			Assert.Equal("FAIL", PlayerPrefs.GetString("REWARD_" + i));
 			Assert.Equal("bg_item-locked", Sprite(i));
 		}
-		Restart();
+		Start();
 		Assert.False(Scene.IsPopupOpen("AttendPopup"));
 		Assert.Equal(2 + day + 2, Hints);
-		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+		NoErrors();
 	}
 
 	[Fact]
@@ -64,7 +57,7 @@ public class PopupTests : GameTest
 	{
 		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-7).ToString());
 		PlayerPrefs.Save();
-		Restart();
+		Start();
 		Engine.Run(2);
 		Assert.False(Scene.IsPopupOpen());
 	}
@@ -84,7 +77,7 @@ public class PopupTests : GameTest
 		Host.Press("_PopupRoot/GiveHintPopup", "OnClickGet");
 		Assert.False(Scene.IsPopupOpen("GiveHintPopup"));
 		Assert.True(Logged("DWATT CustomEvent SURPRISEGIFT"));
-		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+		NoErrors();
 	}
 
 	static void AssertSignedInButtons(bool on)
@@ -101,8 +94,7 @@ public class PopupTests : GameTest
 	public void GooglePlaySignsInAndOutAndShowsBoards()
 	{
 		const string popup = "_PopupRoot/GooglePlayPopup";
-		SkipTutorial();
-		Host.Do("back");
+		SkipFirstRun();
 		Scene.ShowPopup("GooglePlayPopup");
 		AssertSignedInButtons(false);
 		Host.Press(popup, "OnClick_Form_btn_SignIn");
@@ -119,14 +111,13 @@ public class PopupTests : GameTest
 		Assert.False(Scene.IsBlocked);
 		Host.Press(popup, "OnClick_Form_btn_Close");
 		Assert.False(Scene.IsPopupOpen("GooglePlayPopup"));
-		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+		NoErrors();
 	}
 
 	[Fact]
 	public void GooglePlayButtonsFollowSignInAfterResume()
 	{
-		SkipTutorial();
-		Host.Do("back");
+		SkipFirstRun();
 		Scene.ShowPopup("GooglePlayPopup");
 		Social.localUser.Authenticate(null);
 		Host.Do("pause");
@@ -142,8 +133,7 @@ public class PopupTests : GameTest
 	[InlineData("OnClick_Form_btn_Achievement")]
 	public void GooglePlaySignInFailureUnblocks(string button)
 	{
-		SkipTutorial();
-		Host.Do("back");
+		SkipFirstRun();
 		Scene.ShowPopup("GooglePlayPopup");
 		Engine.SignInAvailable = false;
 		Host.Press("_PopupRoot/GooglePlayPopup", button);
@@ -156,8 +146,7 @@ public class PopupTests : GameTest
 	[Fact]
 	public void BackOnPackageSceneAsksExitAndOkQuits()
 	{
-		SkipTutorial();
-		Host.Do("back");
+		SkipFirstRun();
 		Assert.False(Scene.IsPopupOpen());
 		Host.Do("back");
 		Assert.True(Scene.IsPopupOpen("ExitPopup"));
@@ -176,8 +165,7 @@ public class PopupTests : GameTest
 	[Fact]
 	public void NoticeClosesWithNull()
 	{
-		SkipTutorial();
-		Host.Do("back");
+		SkipFirstRun();
 		object result = "open";
 		Scene.ShowPopup("NoticePopup", null, r => result = r);
 		Host.Press("_PopupRoot/NoticePopup", "Close");

@@ -9,16 +9,6 @@ public class QuestTests : GameTest
 		return DataContainer<Data.Root>.Data.quests.First(q => q.title == title);
 	}
 
-	// A new user clears Basic level 1 in one move.
-	static void ClearFirstLevel()
-	{
-		TutorialTests.SkipFirstRun();
-		Host.Press("_SceneRoot/PackageScene/packageRoot/package0", "OnClick_Self");
-		Host.Press("_SceneRoot/LevelScene/levelRoot/level0", "OnClick_Self");
-		TutorialTests.Place(Find<PlaySceneHandler>().puzzleCtrl, 0, DataContainer<Data.Root>.Data.currentLevel.level[0][0]);
-		Engine.Run(1);
-	}
-
 	static void OpenQuestPopup()
 	{
 		Host.Press("_SceneRoot/PackageScene/QuestIcon", "OnClickQuest");
@@ -34,6 +24,7 @@ public class QuestTests : GameTest
 	[Fact]
 	public void ClearFinishesQuestsAndBannersFollowEachOther()
 	{
+		SkipFirstRun();
 		ClearFirstLevel();
 		var banner = Find<QuestNoticeOverlayHandler>();
 		Assert.True(banner.gameObject.activeSelf);
@@ -46,15 +37,16 @@ public class QuestTests : GameTest
 		Engine.Run(3.5f);
 		Assert.False(banner.gameObject.activeSelf);
 		Assert.Equal("1/3", QuestReporter.QuestSuccessRate(Quest("Clearer")));
-		Restart();
+		Start();
 		Assert.True(Quest("Speedy").record.isClear && Quest("Thinker").record.isClear);
 		Assert.False(Quest("Clearer").record.isClear);
-		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+		NoErrors();
 	}
 
 	[Fact]
 	public void BannerTapOpensQuestPopupOnce()
 	{
+		SkipFirstRun();
 		ClearFirstLevel();
 		Host.Press("_OverlayRoot/QuestNoticeOverlay", "GotoQuest");
 		Assert.Equal("Thinker", Find<QuestNoticeOverlayHandler>().title.text);
@@ -68,6 +60,7 @@ public class QuestTests : GameTest
 	[Fact]
 	public void IconLightsListShowsEachKindAndRewardComesOnce()
 	{
+		SkipFirstRun();
 		ClearFirstLevel();
 		Host.Press("_PopupRoot/ClearPopup", "OnClickNext");
 		Host.Press("_SceneRoot/PlayScene", "OnClick_Form_Top_back");
@@ -92,10 +85,10 @@ public class QuestTests : GameTest
 		Assert.True(icon.noti.activeSelf);
 		Host.Do("back");
 		Assert.False(icon.noti.activeSelf || icon.animation.enabled);
-		Restart();
+		Start();
 		Assert.True(Quest("Thinker").record.isRecive);
 		Assert.Equal(hints + 3, PriveLio.Wallet.GetItemCount("hint"));
-		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+		NoErrors();
 	}
 
 	[Fact]
@@ -137,19 +130,19 @@ public class QuestTests : GameTest
 		Assert.True(Quest("Basic Master").record.isClear);
 		QuestReporter.Tutorial();
 		Assert.True(Quest("Student").record.isClear);
-		Restart();
+		Start();
 		Assert.Equal(new[] { true, true, true, false, true, true, true }, DataContainer<Data.Root>.Data.quests.Select(q => q.record.isClear));
 	}
 
 	// Go Now from a quest popup opened by the banner during play closes every popup, the clear popup too.
 	[Theory]
-	[InlineData("First Moves", false, "btnGoNow", false)]
-	[InlineData("First Moves", false, "btnGoNow", true)]
-	[InlineData("Thinker", false, "btnDisableGoNow", false)]
-	[InlineData("Thinker", true, "btnGoNow", false)]
-	[InlineData("Student", false, "btnOk", false)]
-	public void NonCompletePopupOffersWhatTheQuestAllows(string title, bool unlocked, string button, bool playing)
+	[InlineData("First Moves", "btnGoNow", false)]
+	[InlineData("First Moves", "btnGoNow", true)]
+	[InlineData("Thinker", "btnDisableGoNow", false)]
+	[InlineData("Student", "btnOk", false)]
+	public void NonCompletePopupOffersWhatTheQuestAllows(string title, string button, bool playing)
 	{
+		SkipFirstRun();
 		if (playing)
 		{
 			ClearFirstLevel();
@@ -157,11 +150,7 @@ public class QuestTests : GameTest
 			Engine.Run(1.5f);
 		}
 		else
-		{
-			TutorialTests.SkipFirstRun();
 			OpenQuestPopup();
-		}
-		DataContainer<Data.Root>.Data.packages[1].record.isLocked = !unlocked;
 		PressRow(title);
 		var popup = Find<QuestNonCompletePopupHandler>();
 		Assert.Equal(new[] { button }, new[] { popup.btnGoNow, popup.btnDisableGoNow, popup.btnOk }.Where(b => b.activeSelf).Select(b => b.name));

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 6.4f;
 		public float depth;
 		public float aspect => (float)Screen.width / Screen.height;
@@ -120,16 +119,14 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
 		public bool loop;
-		[NonSerialized] float started = -1;
 
-		public bool isPlaying => started >= 0 && clip != null && (loop || Time.realtimeSinceStartup - started < clip.length / Math.Max(Math.Abs(pitch), 0.01f));
-		public void Play() => started = Time.realtimeSinceStartup;
-		public void Stop() => started = -1;
+		public void Play()
+		{
+		}
 	}
 
 	public class AudioClip : Object
 	{
-		public float length = 1;
 	}
 
 	public class ParticleSystem : Component
@@ -149,7 +146,6 @@ namespace UnityEngine
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
 		public void SetTextureOffset(string propertyName, Vector2 offset) => offsets[propertyName] = offset;
-		public Vector2 GetTextureOffset(string propertyName) => offsets.TryGetValue(propertyName, out var v) ? v : Vector2.zero;
 
 		internal override Object Copy()
 		{

@@ -80,7 +80,6 @@ namespace UnityEngine
 				pending = null;
 				Load(name);
 				op.isDone = true;
-				op.progress = 1;
 			}
 			while (doomed.Count > 0)
 			{
@@ -133,7 +132,6 @@ namespace UnityEngine
 			QuitRequested = false;
 			SignInAvailable = true;
 			Social.Reset();
-			Application.loadedLevelName = "";
 			Application.SetDataPath(dataPath);
 			PlayerPrefs.Load();
 		}
@@ -219,7 +217,6 @@ namespace UnityEngine
 			foreach (var g in objects.ToArray())
 				if (g.transform.parent == null && !g.keep)
 					Kill(g);
-			Application.loadedLevelName = name;
 			build();
 		}
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 			this.y = y;
 		}
 
-		public static Vector2 zero => new Vector2(0, 0);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 	}
 

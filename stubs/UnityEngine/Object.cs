@@ -34,7 +34,6 @@ namespace UnityEngine
 		internal virtual Object Copy() => (Object)MemberwiseClone();
 
 		public static Object Instantiate(Object original) => Engine.Clone(original);
-		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
 		public static void Destroy(Object obj) => Engine.Destroy(obj);
 		public static void DestroyImmediate(Object obj) => Engine.Kill(obj);
 
@@ -166,7 +165,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 position { get => p == null ? localPosition : p.TransformPoint(localPosition); set => localPosition = p == null ? value : p.InverseTransformPoint(value); }
 		public Quaternion rotation { get => p == null ? localRotation : p.rotation * localRotation; set => localRotation = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
@@ -267,12 +265,9 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void StopCoroutine(IEnumerator routine) => Engine.coroutines.ForEach(c => c.done |= c.owner == this && c.routine == routine);
-		public void StopCoroutine(Coroutine routine) => Engine.coroutines.ForEach(c => c.done |= c == routine && c.owner == this);
 		public void StopAllCoroutines() => Engine.coroutines.ForEach(c => c.done |= c.owner == this);
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Engine.clock + time, rate = repeatRate });
 		public void CancelInvoke() => Engine.invokes.ForEach(i => i.dead |= i.owner == this);
-		public void CancelInvoke(string methodName) => Engine.invokes.ForEach(i => i.dead |= i.owner == this && i.method == methodName);
 	}
 }

@@ -59,18 +59,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) => Set(key, value);
 		public static void SetInt(string key, int value) => Set(key, value);
 
-		public static void DeleteKey(string key)
-		{
-			Prefs.Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -93,20 +81,10 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11
-	}
-
 	public static class Application
 	{
 		static string path;
 		public static string persistentDataPath => path ??= DefaultPath();
-		public static string loadedLevelName { get; internal set; } = "";
-		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static void LoadLevel(string name) => Engine.Load(name);
 
 		public static AsyncOperation LoadLevelAsync(string name)
@@ -157,10 +135,6 @@ namespace UnityEngine
 	public static class Handheld
 	{
 		public static void StartActivityIndicator()
-		{
-		}
-
-		public static void StopActivityIndicator()
 		{
 		}
 	}
@@ -235,7 +209,6 @@ namespace UnityEngine
 	public sealed class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 	}
 
 	public enum SendMessageOptions
