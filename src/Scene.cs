@@ -54,7 +54,7 @@ public static class Scene
 			enter.OnEnterScene(param);
 			enter.DoDataExchange();
 		}
-		ShowAd(name);
+		PriveLio.Context.BADManager.ShowAd(name);
 	}
 
 	public static GameObject CurrentScene()
@@ -97,16 +97,7 @@ public static class Scene
 		IPopupWnd wnd = Handler<IPopupWnd>(go);
 		if (wnd != null)
 			wnd.OnEnterPopup(param);
-		ShowAd(name);
-	}
-
-	/// <summary>
-	/// Asks the ad manager for the zone whose condition is this scene's or popup's name.
-	/// </summary>
-	static void ShowAd(string condition)
-	{
-		if (PriveLio.Context.BADManager != null)
-			PriveLio.Context.BADManager.ShowAd(condition);
+		PriveLio.Context.BADManager.ShowAd(name);
 	}
 
 	/// <summary>
