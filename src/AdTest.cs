@@ -97,9 +97,12 @@ public class AdTest : MonoBehaviour {
 
         int conditionIndex= 0;
         // Randomizes the visiting order for each run.
-        conditions.Sort(delegate(string a, string b) {
-            return 1 - 2 * Random.Range(0, 2);
-            });
+        for (int i = conditions.Count - 1; i > 0; i--) {
+            int j = Random.Range(0, i + 1);
+            string swap = conditions[i];
+            conditions[i] = conditions[j];
+            conditions[j] = swap;
+        }
         while (PLAYTIME <= ENDTIME) {
             // Closes any open popup so each step starts from a clean screen.
             for (int i = 0; i < PopupRoot.transform.childCount; i++) {

@@ -70,9 +70,8 @@ public class AttendPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
            TimeSpan remain = DateTime.Now - DateTime.Parse(asdf);
        
            
-           // Indexes daily[i] directly, so once more days pass than there are entries in daily,
-           // SetAttendUI throws IndexOutOfRange.
-           for (int i = 0; i < totaltime.Days + 1; i++)
+           // Walks no further than the slots in daily; past them there is no day left to give.
+           for (int i = 0; i < totaltime.Days + 1 && i < daily.Length; i++)
            {
                // A slot without a stored value is either today (collect now) or a past day that
                // was skipped, which is then marked FAIL permanently.

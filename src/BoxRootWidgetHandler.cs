@@ -61,9 +61,8 @@ public class BoxRootWidgetHandler : MonoBehaviour, IHandlerBase, IWidget
 			boxWidgets[count].transform.localPosition = position;
 			boxWidgets[count].transform.localScale = Vector3.one * Coordinate.sizeX;
 			boxWidgets[count].name = isShadow ? "shadow" : "box";
-			// This overwrites the shadow name, so a shadow that is not an init box is still named
-			// "box".
-			boxWidgets[count].name = isInitBox ? "initbox" : "box";
+			if(isInitBox)
+				boxWidgets[count].name = "initbox";
 			
 			// Only real pieces keep the "_box" tag; BoxWidgetHandler zeroes the collider of
 			// untagged boxes so they cannot be clicked.

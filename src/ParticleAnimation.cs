@@ -36,7 +36,7 @@ public class ParticleAnimation : MonoBehaviour {
         // Start one unit below the view and end one unit above it, so particles appear and vanish
         // off screen; a half-height of 5 gives -6 to 6.
         startY = -Mathf.Abs(diff.y) - 1;
-        endY = Mathf.Abs(startY) + 1;
+        endY = Mathf.Abs(startY);
 
         leftX = -Mathf.Abs(diff.x);
         rightX = Mathf.Abs(leftX);

@@ -114,6 +114,8 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     void LoadLevel(bool isClearPosition)
     {
         resetCount = 0;
+        // The clear put the curtain up; the level loaded here takes input again.
+        curtain.SetActive(false);
 
         // Each page of the level list holds 20 levels, so level num 45 is on page 2.
         int levelCountInPage = 20;

@@ -512,6 +512,7 @@ public class PuzzleCtrl : MonoBehaviour
 		Ray ray = viewCamera.ScreenPointToRay(Input.mousePosition);		// カメラから画面タッチ地点を通る線を聞く
 		RaycastHit[] hits = Physics.RaycastAll(ray, 100);				// ↑の線上に伸びるオブジェクトを列挙する
 		float dist = 99999;												// カメラからオブジェクトまでの距離
+		currentBox = null;
 
 		foreach (RaycastHit hit in hits)								// 線上に乗ったオブジェクトを列挙した物
 		{
@@ -532,7 +533,7 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int i = 0; i < boxRootWidgets.Count; i++)  
 		{  
 			// Only play pieces are searched; a hit on a part whose parent is not in boxRootWidgets
-			// leaves currentRoot unset.
+			// leaves currentRoot unset, and nothing is taken.
 			if (boxRootWidgets[i] == currentBox.transform.parent.GetComponent<BoxRootWidgetHandler>())		// 指が触れたブロックの親にrootコンポーネントを持つブロックを見つけて
 			{
 				currentRoot = boxRootWidgets[i];															// そのブロックを現在のブロックに記憶する
@@ -540,7 +541,7 @@ public class PuzzleCtrl : MonoBehaviour
 			}
 		}
 		// クリック不可のブロックは掴めないようにする
-		if (currentRoot.isPermitClick == false) {
+		if (currentRoot == null || currentRoot.isPermitClick == false) {
 			currentRoot = null;
 			currentShadowRoot = null;
 			return;

@@ -85,6 +85,7 @@ public class QuestCompletePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
 	public void OnLeavePopup()
 	{
+		StopFadeInOutAnimation();
 	}
 
 	#region Event Hanlder

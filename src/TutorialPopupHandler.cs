@@ -108,10 +108,10 @@ public class TutorialPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 		Coordinate.sizeX = len;
 		// Row height is width times 0.866, about sqrt(3)/2 for hex spacing: 1.78 gives about 1.54.
 		Coordinate.sizeY = len * 0.866f;
-		// Both practice levels use level1's width and height here, so level2's 3x3 size is not
-		// applied.
-		Coordinate.width = level1.width;
-		Coordinate.height = level1.height;
+		// Each practice level takes its own width and height: level1 is 3x2, level2 3x3.
+		Data.Level level = page == 2 ? level2 : level1;
+		Coordinate.width = level.width;
+		Coordinate.height = level.height;
 		
 		float bannerPositionY = BlockBannerAnchor.GetBannerPositionY();
 

@@ -31,9 +31,10 @@ public class ParticleTests : GameTest
 		for (int i = 0; i < 3000 && done == null; i++)
 		{
 			Engine.Tick(1 / 30f);
-			done = Particles().FirstOrDefault(p => p.localPosition.y > top + 1.99f);
+			done = Particles().FirstOrDefault(p => p.localPosition.y > top + 0.99f);
 		}
 		Assert.NotNull(done);
+		Assert.Equal(top + 1, done.localPosition.y, 1);
 		Engine.Run(1.8f);
 		Assert.True(done.localPosition.y < 0);
 	}

@@ -70,6 +70,7 @@ public class PlayTests : GameTest
 		Host.Press("_PopupRoot/ClearPopup", "OnClickNext");
 		Engine.Run(1);
 		Assert.Equal("Level - 2", Text("_SceneRoot/PlayScene/title"));
+		Assert.False(Find<PlaySceneHandler>().transform.Find("curtain").gameObject.activeSelf);
 		Assert.True(Logged("DWATT endStageEvent True 0"));
 		Assert.True(InTray(0) && InTray(1));
 		NoErrors();
@@ -228,10 +229,17 @@ public class PlayTests : GameTest
 		Drop(1, 0);                // the cells piece 0 held are free again
 		Assert.True(OnCell(1, 0));
 		Host.Press("_SceneRoot/PlayScene", "OnClickReply");
+		var at = Ctrl.viewCamera.WorldToScreenPoint(Root("boxRoot1").boxWidgets[0].transform.position);
+		Engine.MouseDown(at);      // on the piece while it tweens back: not taken
+		Engine.Tick(1 / 30f);
+		Engine.MouseUp(at);
 		Engine.Run(0.25f);
 		Assert.True(hint.localPosition.y > y);
 		Engine.Run(1);
 		Assert.True(InTray(1));
+		int moves = Game.userdata.record.allMoveCount;
+		Host.Do("tap 700 1250");   // then empty space takes nothing either
+		Assert.Equal(moves, Game.userdata.record.allMoveCount);
 		NoErrors();
 	}
 

@@ -55,11 +55,17 @@ public class PopupTests : GameTest
 	[Fact]
 	public void AttendanceEndsAfterSevenDays()
 	{
-		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-7).ToString());
+		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-9).ToString());
+		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddDays(-9).ToString());
 		PlayerPrefs.Save();
 		Start();
 		Engine.Run(2);
 		Assert.False(Scene.IsPopupOpen());
+		Scene.ShowPopup("AttendPopup");  // opened later still, it has no day left to give
+		Engine.Run(5);
+		Assert.Equal("FAIL", PlayerPrefs.GetString("REWARD_6"));
+		Assert.Equal(0, Hints);
+		NoErrors();
 	}
 
 	[Fact]

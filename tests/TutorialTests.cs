@@ -48,16 +48,21 @@ public class TutorialTests : GameTest
 		Assert.False(DataContainer<Data.Root>.Data.quests.First(q => q.type == "Tutorial").record.isClear);
 	}
 
-	// Opened with false it starts at practice level 1; closing gives Coordinate back to the level being played.
+	// Opened with false over a level it starts at practice level 1, a touch reaches its pieces, page 2 is 3x3;
+	// closing gives Coordinate back to the level being played.
 	[Fact]
-	public void OpenedWithFalseStartsAtLevelAndClosingRestoresCoordinate()
+	public void OpenedWithFalseOverPlayAndClosingRestoresCoordinate()
 	{
 		SkipFirstRun();
-		var data = DataContainer<Data.Root>.Data;
-		data.currentLevel = data.packages[0].levels[0];
+		Open(0);
 		Scene.ShowPopup("TutorialPopup", false);
 		Assert.True(Find<TutorialPopupHandler>().page1.activeSelf);
 		Assert.Equal(3, Coordinate.width);
+		Drop(0, 1, Find<TutorialCtrl>());
+		Engine.Run(1.5f);
+		Assert.StartsWith("This is Fake level.", Find<TutorialPopupHandler>().desc.text);
+		Assert.Equal(3, Coordinate.height);
+		NoErrors();
 		Host.Press("_PopupRoot/TutorialPopup", "OnClickSkip");
 		Engine.Run(1);
 		Assert.Equal(2, Coordinate.width);
