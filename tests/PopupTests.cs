@@ -55,8 +55,8 @@ public class PopupTests : GameTest
 	[Fact]
 	public void AttendanceEndsAfterSevenDays()
 	{
-		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-9).ToString());
-		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddDays(-9).ToString());
+		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-7).ToString());
+		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddDays(-7).ToString());
 		PlayerPrefs.Save();
 		Start();
 		Engine.Run(2);
