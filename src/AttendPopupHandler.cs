@@ -43,12 +43,12 @@ public class AttendPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
        PlayerPrefs.SetString("REWARD_CHECK", "OK");
        PlayerPrefs.Save();
        string start = PlayerPrefs.GetString("REWARD_START", "NONE");
-       string asdf = PlayerPrefs.GetString("REWARD_TIME", "NONE");
+       string rewardTime = PlayerPrefs.GetString("REWARD_TIME", "NONE");
 
        coloredPapaer.SetActive(false);
        // First visit: day 0 is stamped as collected and REWARD_TIME is seeded with the start date,
        // so later visits take the else branch.
-       if (asdf.Equals("NONE")) //첫실행 -> 본날짜 스트링 savve , 시작날짜 스트링 save, 오늘 보상 상자 애니 -> 힌트 보상 (save and wallet)
+       if (rewardTime.Equals("NONE")) //첫실행 -> 본날짜 스트링 savve , 시작날짜 스트링 save, 오늘 보상 상자 애니 -> 힌트 보상 (save and wallet)
        { 
            PlayerPrefs.SetString("REWARD_TIME", start);
            PlayerPrefs.Save();
@@ -66,8 +66,6 @@ public class AttendPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
            // totaltime.Days is whole days since the start, e.g. 2 days 5 hours gives 2, so slots
            // 0..2 are walked and slot 2 is today.
            TimeSpan totaltime = DateTime.Now - DateTime.Parse(start);
-           // remain is computed but not read anywhere below.
-           TimeSpan remain = DateTime.Now - DateTime.Parse(asdf);
        
            
            // Walks no further than the slots in daily; past them there is no day left to give.

@@ -46,8 +46,7 @@ public class IapUnLockPackagePopupHandler : MonoBehaviour, IHandlerBase, IPopupW
 		// Convert.ToInt32 throws if unLockTarget isn't numeric.
 		starCount.text = string.Format("{0}", Convert.ToInt32(data.unLockTarget) - DataContainer<Data.Root>.Data.StarCount());
 		starCount.Commit();
-		string a = ServerPrice.GetItemPrice( data.iap );
-		itemPrice.text = a;
+		itemPrice.text = ServerPrice.GetItemPrice( data.iap );
 		itemPrice.Commit();
 		itemPrice.SetTextScale( 7 );
 	}

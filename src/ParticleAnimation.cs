@@ -30,8 +30,8 @@ public class ParticleAnimation : MonoBehaviour {
     {
         // Screen point (0,0) is the bottom-left corner, so the offset from the camera gives the
         // half-width and half-height of the view in world units.
-        Vector3 topRightPoint = cam.camera.ScreenToWorldPoint(Vector3.zero);
-        Vector3 diff = topRightPoint - cam.gameObject.transform.position;
+        Vector3 bottomLeftPoint = cam.camera.ScreenToWorldPoint(Vector3.zero);
+        Vector3 diff = bottomLeftPoint - cam.gameObject.transform.position;
 
         // Start one unit below the view and end one unit above it, so particles appear and vanish
         // off screen; a half-height of 5 gives -6 to 6.

@@ -199,23 +199,22 @@ public class PuzzleCtrl : MonoBehaviour
 	// 盤面の表示位置を移動
 	void GeneratePosition()
 	{
-		// Names are swapped: max ends up holding the lowest y and min the highest. The sentinels
-		// assume all cells lie within ±9999.
-		float max = 9999;
-		float min = -9999;
+		// The sentinels assume all cells lie within ±9999.
+		float min = 9999;
+		float max = -9999;
 		for (int i = 0; i < boardWidgets.Count; i++)
 		{
-			if (boardWidgets[i].transform.position.y < max) // マスの最小値
-				max = boardWidgets[i].transform.position.y;
-			if (boardWidgets[i].transform.position.y > min)	// マスの最大値
+			if (boardWidgets[i].transform.position.y < min) // マスの最小値
 				min = boardWidgets[i].transform.position.y;
+			if (boardWidgets[i].transform.position.y > max)	// マスの最大値
+				max = boardWidgets[i].transform.position.y;
 		}
 		for (int i = 0; i < hinderWidgets.Count; i++)
 		{
-			if (hinderWidgets[i].transform.position.y < max) // マスの最小値
-				max = hinderWidgets[i].transform.position.y;
-			if (hinderWidgets[i].transform.position.y > min)	// マスの最大値
+			if (hinderWidgets[i].transform.position.y < min) // マスの最小値
 				min = hinderWidgets[i].transform.position.y;
+			if (hinderWidgets[i].transform.position.y > max)	// マスの最大値
+				max = hinderWidgets[i].transform.position.y;
 		}
 		var pos = transform.position;
 		// Midpoint of the vertical span relative to this transform; e.g. cells from y=1 to y=5
@@ -520,10 +519,10 @@ public class PuzzleCtrl : MonoBehaviour
 			// point wins.
 			if (hit.collider.gameObject.CompareTag("_box"))				// タグでブロック管理しているパーツだけ選ぶ
 			{	// 触れた点とオブジェクトの距離を取って一番近いブロックを選ぶ
-				var tmp = (hit.point - hit.transform.position).magnitude;
-				if(dist > tmp){
+				var distance = (hit.point - hit.transform.position).magnitude;
+				if(dist > distance){
 					currentBox = hit.collider.gameObject.GetComponent<BoxWidgetHandler>();	// 現在のブロックを記憶
-					dist = tmp;	// 一番近い距離を更新
+					dist = distance;	// 一番近い距離を更新
 				}
 			}
 		}

@@ -104,23 +104,23 @@ public class TutorialClearPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
         // Loops(-1) repeats forever, so the only way these pulses end is the Kill by id in
         // StopFadeInOutAnimation.
-        var a = new Sequence(new SequenceParms()
+        var seq1 = new Sequence(new SequenceParms()
             .Loops(-1)
             .Id("clearstarbg"));
-        a.Insert(0.0F, HOTween.To(clearstarbg, 1.0F, "color", new Color(1, 1, 1, 0.3f)));
+        seq1.Insert(0.0F, HOTween.To(clearstarbg, 1.0F, "color", new Color(1, 1, 1, 0.3f)));
         // The fade back starts at 1.0, just as the first tween ends, giving one 2.0 second cycle
         // per loop.
-        a.Insert(1.0F, HOTween.To(clearstarbg, 1.0F, "color", new Color(1, 1, 1, 1)));
-        a.Play();
+        seq1.Insert(1.0F, HOTween.To(clearstarbg, 1.0F, "color", new Color(1, 1, 1, 1)));
+        seq1.Play();
 
-        var b = new Sequence(new SequenceParms()
+        var seq2 = new Sequence(new SequenceParms()
             .Loops(-1)
             .Id("clearstarbg2"));
         // The second pulse runs 1.2 seconds per half against 1.0 for the first, so the two
         // backgrounds drift out of step.
-        b.Insert(0.0F, HOTween.To(clearstarbg2, 1.2F, "color", new Color(1, 1, 1, 0.3f)));
-        b.Insert(1.2F, HOTween.To(clearstarbg2, 1.2F, "color", new Color(1, 1, 1, 1)));
-        b.Play();
+        seq2.Insert(0.0F, HOTween.To(clearstarbg2, 1.2F, "color", new Color(1, 1, 1, 0.3f)));
+        seq2.Insert(1.2F, HOTween.To(clearstarbg2, 1.2F, "color", new Color(1, 1, 1, 1)));
+        seq2.Play();
     }
     void StopFadeInOutAnimation()
     {
