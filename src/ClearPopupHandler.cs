@@ -78,11 +78,11 @@ public class ClearPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         // rises to 25.0%.
         if (isFirstClear)
         {
-            percent.text = string.Format("{0:F1}%", ((float)(DataContainer<Data.Root>.Data.currentPackage.ClearCount() - 1) / (float)DataContainer<Data.Root>.Data.currentPackage.levels.Length) * 100f);
+            percent.text = string.Format("{0:F1}%", ((float)(DataContainer<Data.Root>.Data.currentPackage.ClearCount() - 1) / DataContainer<Data.Root>.Data.currentPackage.levels.Length) * 100f);
         }
         else
         {
-            percent.text = string.Format("{0:F1}%", ((float)DataContainer<Data.Root>.Data.currentPackage.ClearCount() / (float)DataContainer<Data.Root>.Data.currentPackage.levels.Length) * 100f);
+            percent.text = string.Format("{0:F1}%", ((float)DataContainer<Data.Root>.Data.currentPackage.ClearCount() / DataContainer<Data.Root>.Data.currentPackage.levels.Length) * 100f);
 
         }
         percent.Commit();
@@ -149,8 +149,8 @@ public class ClearPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
         if (isFirstClear)
         {
-            animationPercent = (float)(DataContainer<Data.Root>.Data.currentPackage.ClearCount() - 1) / (float)DataContainer<Data.Root>.Data.currentPackage.levels.Length * 100f;
-            float currentPercent = (float)DataContainer<Data.Root>.Data.currentPackage.ClearCount() / (float)DataContainer<Data.Root>.Data.currentPackage.levels.Length * 100f;
+            animationPercent = (float)(DataContainer<Data.Root>.Data.currentPackage.ClearCount() - 1) / DataContainer<Data.Root>.Data.currentPackage.levels.Length * 100f;
+            float currentPercent = (float)DataContainer<Data.Root>.Data.currentPackage.ClearCount() / DataContainer<Data.Root>.Data.currentPackage.levels.Length * 100f;
 
             // Tweens the public field by name, so renaming animationPercent breaks the tween;
             // OnUpdate writes each step into the label.

@@ -30,7 +30,7 @@ public class LoadingHandler : MonoBehaviour
 		Texture texture = renderer.sharedMaterial.mainTexture;
 		Rect screenExtents = cam.ScreenExtents;
 		
-		float textureRatio = (float)texture.width / (float)texture.height;
+		float textureRatio = (float)texture.width / texture.height;
 		float screenExtentRatio = screenExtents.width / screenExtents.height;
 
 

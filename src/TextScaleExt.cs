@@ -7,7 +7,7 @@ public static class TextScaleExt {
         {
             // Scales uniformly so the text takes the width of count characters, e.g. count 10 with
             // 20 characters gives scale 0.5.
-            textMesh.transform.localScale = Vector3.one * ((float)count / (float)textMesh.text.Length);
+            textMesh.transform.localScale = Vector3.one * ((float)count / textMesh.text.Length);
         }
         else
         {
